@@ -39,7 +39,7 @@ namespace KGnPmenuWCF
 		public static void Main(string[] args)
 		{
 			ServiceHost host = AbrirServidor(int.Parse(args[0]));
-			Console.WriteLine("KGnPmenuWCF escuchando en net.tcp://127.0.0.1:" + args[0] + "/KGnPmenuWCF");
+			Console.WriteLine("KGnPmenuWCF escuchando en " + host.Description.Endpoints[0].Address);
 			if (Console.ReadLine() == null)
 			{
 				Thread.Sleep(Timeout.Infinite);
