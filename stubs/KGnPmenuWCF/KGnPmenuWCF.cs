@@ -30,7 +30,7 @@ namespace KGnPmenuWCF
 		public static ServiceHost AbrirServidor(int puerto)
 		{
 			ServiceHost host = new ServiceHost(typeof(KGnPmenuWCF));
-			host.AddServiceEndpoint(typeof(IKGnPmenuWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:" + puerto + "/KGnPmenuWCF");
+			host.AddServiceEndpoint(typeof(IKGnPmenuWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://127.0.0.1:" + puerto + "/KGnPmenuWCF");
 			host.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
 			host.Open();
 			return host;

@@ -146,6 +146,11 @@ namespace KGnPmenuBD.Tests
 			{
 				KGnPmenu menu = this.Ingresar();
 				this.Reiniciar();
+				if (i > 0)
+				{
+					// Bajo Mono la sesión perdida llega como TimeoutException: la escritura no se reenvía, la sesión se abre de nuevo.
+					Assert.Throws<COMException>(() => llamadas[i](menu));
+				}
 				Assert.Equal(esperados[i], llamadas[i](menu));
 			}
 			KGnPmenu sinReintento = this.Ingresar();

@@ -50,21 +50,10 @@ namespace KGnPmenuBD
 				}
 				return result2;
 			}
-			catch (TimeoutException)
+			catch (TimeoutException ex3)
 			{
 				this.InicializaServer();
-				object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				bool flag = result == null;
-				object result2;
-				if (flag)
-				{
-					result2 = DBNull.Value;
-				}
-				else
-				{
-					result2 = result;
-				}
-				return result2;
+				throw new COMException(ex3.GetType().FullName + ex3.Message);
 			}
 			catch (Exception ex2)
 			{
@@ -486,14 +475,10 @@ namespace KGnPmenuBD
 				pDataOUT = array4;
 				return result2;
 			}
-			catch (TimeoutException)
+			catch (TimeoutException ex3)
 			{
 				this.InicializaServer();
-				object[] array5 = (object[])pDataIN;
-				object[] array6;
-				int result3 = this.com.EjecutarSQL(array5, out array6, out pStError);
-				pDataOUT = array6;
-				return result3;
+				throw new COMException(ex3.GetType().FullName + "  " + ex3.Message);
 			}
 			catch (Exception ex2)
 			{

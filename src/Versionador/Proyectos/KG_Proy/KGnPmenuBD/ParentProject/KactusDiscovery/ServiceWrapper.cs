@@ -6,7 +6,7 @@ namespace KactusDiscovery
 	{
 		public ServiceWrapper(string valueA, string valueB)
 		{
-			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + valueA + "/" + valueB);
+			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + valueA + "/" + valueB);
 			this.Channel = factory.CreateChannel();
 		}
 
