@@ -488,7 +488,7 @@ namespace KGnPmenuBD
 
 		private void InicializaServer()
 		{
-			this.Set_Appserver(this.g_valueA, this.g_valueB);
+			this.Set_Appserver(this.g_servidor, this.g_servicio);
 			bool flag = this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1;
 			if (flag)
 			{
@@ -496,11 +496,11 @@ namespace KGnPmenuBD
 			}
 		}
 
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string pStServidor, string pStServicio)
 		{
-			this.g_valueA = valueA;
-			this.g_valueB = valueB;
-			this.com = new ServiceWrapper<IKGnPmenuWCF>(valueA, valueB).Channel;
+			this.g_servidor = pStServidor;
+			this.g_servicio = pStServicio;
+			this.com = new ServiceWrapper<IKGnPmenuWCF>(pStServidor, pStServicio).Channel;
 		}
 
 		private void OnChannelFaulted(object sender, EventArgs e)
@@ -531,8 +531,8 @@ namespace KGnPmenuBD
 
 		private string g_Txterror;
 
-		private string g_valueA;
+		private string g_servidor;
 
-		private string g_valueB;
+		private string g_servicio;
 	}
 }

@@ -7,7 +7,7 @@ namespace KGnPmenuBD
 	[Guid("8907CE1C-F1F2-43F9-AEAA-2C41AEE2880C")]
 	public interface IKGnPmenu
 	{
-		void Set_Appserver(string valueA, string valueB);
+		void Set_Appserver(string pStServidor, string pStServicio);
 
 		int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 

@@ -4,9 +4,9 @@ namespace KactusDiscovery
 {
 	public class ServiceWrapper<T>
 	{
-		public ServiceWrapper(string valueA, string valueB)
+		public ServiceWrapper(string pStServidor, string pStServicio)
 		{
-			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + valueA + "/" + valueB);
+			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + pStServidor + "/" + pStServicio);
 			this.Channel = factory.CreateChannel();
 		}
 
