@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KactusDiscovery;
@@ -18,17 +17,11 @@ namespace KGnPmenuBD
 			try
 			{
 				object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				bool flag = result == null;
-				object result2;
-				if (flag)
+				if (result == null)
 				{
-					result2 = DBNull.Value;
+					return DBNull.Value;
 				}
-				else
-				{
-					result2 = result;
-				}
-				return result2;
+				return result;
 			}
 			catch (FaultException ex)
 			{
@@ -38,17 +31,11 @@ namespace KGnPmenuBD
 			{
 				this.InicializaServer();
 				object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				bool flag = result == null;
-				object result2;
-				if (flag)
+				if (result == null)
 				{
-					result2 = DBNull.Value;
+					return DBNull.Value;
 				}
-				else
-				{
-					result2 = result;
-				}
-				return result2;
+				return result;
 			}
 			catch (TimeoutException ex3)
 			{
@@ -63,19 +50,16 @@ namespace KGnPmenuBD
 
 		public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
 		{
-			bool flag = CommandText == null;
-			if (flag)
+			if (CommandText == null)
 			{
 				CommandText = "";
 			}
-			bool flag2 = Params is DBNull;
-			if (flag2)
+			if (Params is DBNull)
 			{
 				Params = "";
 			}
 			object[] array;
-			bool flag3 = Params is object[] && !(Params is DBNull);
-			if (flag3)
+			if (Params is object[] && !(Params is DBNull))
 			{
 				array = (object[])Params;
 			}
@@ -119,8 +103,7 @@ namespace KGnPmenuBD
 		public object AS_DataRequest(string ProviderName, object Data)
 		{
 			object[] array;
-			bool flag = !(Data is DBNull);
-			if (flag)
+			if (!(Data is DBNull))
 			{
 				array = (object[])Data;
 			}
@@ -288,9 +271,8 @@ namespace KGnPmenuBD
 
 		public int Generic(object pDataIN, out object pDataOUT)
 		{
-			bool flag = pDataIN is DBNull;
 			object[] array;
-			if (flag)
+			if (pDataIN is DBNull)
 			{
 				array = new object[]
 				{
@@ -489,8 +471,7 @@ namespace KGnPmenuBD
 		private void InicializaServer()
 		{
 			this.Set_Appserver(this.g_servidor, this.g_servicio);
-			bool flag = this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1;
-			if (flag)
+			if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
 			{
 				throw new COMException(this.g_Txterror);
 			}
